@@ -1,0 +1,8 @@
+[System.Serializable]
+public class CharacterData : TangibleElementData
+{
+    public float moveSpeed;
+    public Direction facing = Direction.LEFT;
+    public InventoryData inventory = new InventoryData();
+
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class Data
+{
+	public string dataType;
+}

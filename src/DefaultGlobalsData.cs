@@ -1,0 +1,6 @@
+[System.Serializable]
+public class DefaultGlobalsData : Data
+{
+    public string player;
+    public string currentLocation;
+}

@@ -1,0 +1,8 @@
+[System.Serializable]
+public class ElementData : Data
+{
+    public string elementType;
+    public string id;
+    public string name;
+
+}

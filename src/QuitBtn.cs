@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class QuitBtn : MonoBehaviour {
+
+    public void Quit()
+    {
+        Application.Quit();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TalkUI : MonoBehaviour
+{
+    void Start()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+}
