@@ -12,7 +12,7 @@ public class Adventure : MonoBehaviour {
 	void Start () {
 		/* Initialize the default globals :D */
 		DefaultGlobals defaults = GameElement.Find<DefaultGlobals>();
-		defaults.Initialize();
+		defaults.Initialize(true);
 
 		/* Load the default location */
 		LocationLoader.Instance.Load(defaults.Data.currentLocation);

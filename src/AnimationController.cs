@@ -1,4 +1,3 @@
-using BRADEVIO.Parsing;
 using UnityEngine;
 
 /// <summary>

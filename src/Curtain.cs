@@ -1,5 +1,6 @@
 using System.Collections;
 using BRADEVIO;
+using BRADEVIO.Localizations;
 using UnityStandardAssets.ImageEffects;
 using UnityEngine;
 

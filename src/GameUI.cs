@@ -53,6 +53,7 @@ public class GameUI : MonoBehaviour
     {
         DontDestroyOnLoad(gameObject);
         gameDataHandler = FindObjectOfType<GameDataHandler>();
+        InputManager.RegisterKey("OpenMenu", KeyCode.Escape);
         languageDropDown.value = LangToIndex(Localization.Instance.CurrentLocale);
         currentLanguage = languageDropDown.value;
         languageDropDown.onValueChanged.AddListener(OnLanguageChange);
@@ -304,7 +305,7 @@ public class GameUI : MonoBehaviour
 
     void OnLanguageChange(int index)
     {
-        confirmPopUp.Open(ConfirmPopUp.PopUps.LanguageChange);
+        confirmPopUp.Open((int)ConfirmType.CHANGE_LANG);
         changeLanguageTo = index;
     }
 
@@ -336,6 +337,7 @@ public class GameUI : MonoBehaviour
                 
         }
         BRADEVIO.Localizations.Localization.Instance.CurrentLocale = newLocale;
+        GameDataHandler.LoadFromSaveState = true;
         gameDataHandler.Load(false);
     }
 

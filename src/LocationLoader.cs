@@ -73,7 +73,7 @@ public class LocationLoader : MonoSingleton<LocationLoader> {
         Location located = GameElement.Find<Location>();
         if (located != null)
         {
-            located.Initialize();
+            located.Initialize(true);
         }
 
         yield return FadeTo(cover, 0, 0.5f);

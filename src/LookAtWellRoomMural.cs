@@ -1,5 +1,6 @@
 using System.Collections;
 using BRADEVIO;
+using BRADEVIO.Localizations;
 
 public class LookAtWellRoomMural : LookAtArticle
 {

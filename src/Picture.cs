@@ -1,5 +1,6 @@
 using System.Collections;
 using BRADEVIO;
+using BRADEVIO.Localizations;
 using UnityEngine;
 
 [System.Serializable]

@@ -1,5 +1,6 @@
 using System.Collections;
 using BRADEVIO;
+using BRADEVIO.Localizations;
 
 [System.Serializable]
 public class PlateCameraData : ArticleData

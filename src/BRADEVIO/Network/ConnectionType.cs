@@ -1,0 +1,12 @@
+namespace BRADEVIO.Network
+{
+	/// <summary>
+	/// The transport of a connection.
+	/// </summary>
+	public enum ConnectionType
+	{
+		TCP,
+		SSL,
+		UDP
+	}
+}

@@ -1,0 +1,13 @@
+namespace BRADEVIO.UI
+{
+    /// <summary>
+    /// How a widget panel lays out its widgets.
+    /// </summary>
+    public enum LayoutMode
+    {
+        None,
+        Horizontal,
+        Vertical,
+        Grid
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The cursor's looks.
+/// </summary>
+public enum CursorType
+{
+    IDLE,
+    INTERACTION,
+    BUSY
+}
