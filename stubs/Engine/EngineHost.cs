@@ -33,7 +33,7 @@ namespace UnityEngine
         /// <summary>When set, Application.persistentDataPath returns it.</summary>
         public static string PersistentDataPath { get; set; }
 
-        /// <summary>Destroys every object silently and forgets scenes, prefabs, time and input (for tests).</summary>
+        /// <summary>Destroys every object (with OnDisable/OnDestroy, as quitting does) and forgets scenes, prefabs, time and input (for tests).</summary>
         public static void Reset() => Engine.Reset();
     }
 }

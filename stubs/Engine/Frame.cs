@@ -174,9 +174,13 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Destroys every object silently and forgets scenes, prefabs, time and input.</summary>
+        /// <summary>Destroys every object with its OnDisable/OnDestroy, as quitting does, and forgets scenes, prefabs, time and input.</summary>
         internal static void Reset()
         {
+            foreach (GameObject go in objects.ToArray())
+            {
+                if (!go.destroyed && go.transform.m_parent == null) DestroyNow(go);
+            }
             foreach (GameObject go in objects)
             {
                 go.destroyed = true;

@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading.Tasks;
+using BRADEVIO;
+using BRADEVIO.Network;
+using Xunit;
+
+namespace Tests.Framework
+{
+    public class NetworkTests : EngineTest
+    {
+        // The test's own settings: a server on this machine's loopback, on a port the system picks.
+        const string Host = "127.0.0.1";
+        static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
+
+        /// <summary>Runs frames (NetworkManager.Update ticks the connections) while the sockets work, for at most 10 s.</summary>
+        static bool Wait(Func<bool> done)
+        {
+            return StepUntil(done, 1000, 0.01f, 10);
+        }
+
+        static string Read(Stream stream)
+        {
+            var buffer = new byte[512];
+            return Encoding.UTF8.GetString(buffer, 0, stream.ReadAsync(buffer, 0, buffer.Length).WaitAsync(Timeout).Result);
+        }
+
+        static void Write(Stream stream, string text)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(text);
+            stream.WriteAsync(bytes, 0, bytes.Length).WaitAsync(Timeout).Wait();
+        }
+
+        /// <summary>A server on the listener (TLS with the certificate, if any): answers one message, then closes.</summary>
+        static async Task<string> Serve(TcpListener listener, X509Certificate2 certificate)
+        {
+            using TcpClient client = await listener.AcceptTcpClientAsync();
+            Stream stream = client.GetStream();
+            try
+            {
+                if (certificate != null)
+                {
+                    var tls = new SslStream(stream);
+                    await tls.AuthenticateAsServerAsync(certificate);
+                    stream = tls;
+                }
+                string message = Read(stream);
+                Write(stream, "pong " + message);
+                if (stream is SslStream ssl)
+                {
+                    await ssl.ShutdownAsync();
+                }
+                return message;
+            }
+            catch (Exception)
+            {
+                return "failed";
+            }
+            finally
+            {
+                stream.Dispose();
+            }
+        }
+
+        /// <summary>Connects over the type to a server on this machine; the client's events in the order they came.</summary>
+        static List<string> Talk(ConnectionType type, X509Certificate2 certificate, out string served)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var log = new List<string>();
+            try
+            {
+                Task<string> server = Task.Run(() => Serve(listener, certificate));
+                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                Connection connection = NetworkManager.StartConnection(Host, port, type, () => log.Add("accepted"), () => log.Add("refused"));
+                connection.OnConnectionEnded = () => log.Add("ended");
+                connection.OnMessageReceived += m => log.Add("received " + m);
+                if (Wait(() => log.Contains("accepted")))
+                {
+                    connection.SendData("ping", m => log.Add("reply " + m));
+                    Wait(() => log.Contains("ended"));
+                }
+                else
+                {
+                    Wait(() => log.Contains("refused"));
+                }
+                connection.Close();
+                served = server.WaitAsync(Timeout).Result;
+            }
+            finally
+            {
+                listener.Stop();
+            }
+            return log;
+        }
+
+        [Fact]
+        public void TcpConnectionTalksToAServerUntilItCloses()
+        {
+            List<string> log = Talk(ConnectionType.TCP, null, out string served);
+
+            Assert.Equal("ping", served);
+            Assert.Equal(new[] { "accepted", "received pong ping", "reply pong ping", "ended" }, log);
+        }
+
+        [Fact]
+        public void SslConnectionIsAcceptedWithACertificateThisMachineTrusts()
+        {
+            DateTimeOffset now = DateTimeOffset.UtcNow;
+            using RSA caKey = RSA.Create(2048);
+            var caRequest = new CertificateRequest("CN=Framework Tests CA", caKey, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            caRequest.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+            caRequest.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.KeyCertSign, true));
+            using X509Certificate2 ca = caRequest.CreateSelfSigned(now.AddDays(-1), now.AddDays(1));
+            using RSA key = RSA.Create(2048);
+            using X509Certificate2 issued = LocalhostRequest(key).Create(ca, now.AddHours(-1), now.AddHours(1), new byte[] { 1, 2, 3, 4 });
+            using X509Certificate2 certificate = issued.CopyWithPrivateKey(key);
+            using X509Certificate2 trustedCa = X509CertificateLoader.LoadCertificate(ca.RawData);
+
+            using var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadWrite);
+            store.Add(trustedCa);
+            try
+            {
+                List<string> log = Talk(ConnectionType.SSL, certificate, out string served);
+
+                Assert.Equal("ping", served);
+                Assert.Equal(new[] { "accepted", "received pong ping", "reply pong ping", "ended" }, log);
+            }
+            finally
+            {
+                store.Remove(trustedCa);
+            }
+        }
+
+        [Fact]
+        public void SslConnectionIsRefusedWithACertificateThisMachineDoesNotTrust()
+        {
+            DateTimeOffset now = DateTimeOffset.UtcNow;
+            using RSA key = RSA.Create(2048);
+            using X509Certificate2 certificate = LocalhostRequest(key).CreateSelfSigned(now.AddHours(-1), now.AddHours(1));
+
+            List<string> log = Talk(ConnectionType.SSL, certificate, out string served);
+
+            Assert.NotEqual("ping", served);
+            Assert.Equal(new[] { "refused" }, log);
+        }
+
+        static CertificateRequest LocalhostRequest(RSA key)
+        {
+            var request = new CertificateRequest("CN=localhost", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            var names = new SubjectAlternativeNameBuilder();
+            names.AddDnsName("localhost");
+            names.AddIpAddress(IPAddress.Loopback);
+            request.CertificateExtensions.Add(names.Build());
+            return request;
+        }
+
+        [Fact]
+        public void BuiltMessagesParseBackIntoCommands()
+        {
+            string message = NetworkMessageTools.BuildMessage("move", 3, "left");
+            Assert.Equal("move:3;left", message);
+            Command command = NetworkMessageTools.GetCommand(message);
+            Assert.Equal("move", command.Name);
+            Assert.Equal(new[] { "3", "left" }, command.Parameters);
+
+            Command bare = NetworkMessageTools.GetCommand(NetworkMessageTools.BuildMessage("ping"));
+            Assert.Equal("ping", bare.Name);
+            Assert.Empty(bare.Parameters);
+        }
+    }
+}
