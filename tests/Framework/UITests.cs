@@ -47,7 +47,7 @@ namespace Tests.Framework
             {
                 o.gameObject.AddComponent<Animator>();
                 o.gameObject.AddComponent<AnimationEventListener>();
-                SetField(o, "register", true);
+                SceneKit.Set(o, "register", true);
             });
             var events = popup.GetComponent<AnimationEventListener>();
             Assert.Same(popup, UIManager.GetObject("UITests.Popup"));
@@ -71,7 +71,7 @@ namespace Tests.Framework
             popup.Hide(true);
             Assert.False(popup.gameObject.activeSelf);
 
-            UIObject hidden = Make<UIObject>("Hidden", o => SetField(o, "hideOnAwake", true));
+            UIObject hidden = Make<UIObject>("Hidden", o => SceneKit.Set(o, "hideOnAwake", true));
             Assert.False(hidden.gameObject.activeSelf);
             Assert.Null(UIManager.GetObject("Hidden"));
         }
@@ -80,7 +80,7 @@ namespace Tests.Framework
         public void PanelShowsOneChildAtATime()
         {
             UIObject a = Make<UIObject>("A"), b = Make<UIObject>("B"), c = Make<UIObject>("C");
-            UIObjectPanel panel = Make<UIObjectPanel>("Panel", p => SetField(p, "currentObject", a));
+            UIObjectPanel panel = Make<UIObjectPanel>("Panel", p => SceneKit.Set(p, "currentObject", a));
             panel.AddUIObject(a);
             panel.AddUIObject(b);
             panel.AddUIObject(c);
@@ -118,10 +118,10 @@ namespace Tests.Framework
             new GameObject("InputManager").AddComponent<InputManager>();
             UIDialog dialog = Make<UIDialog>("Dialog", d =>
             {
-                SetField(d, "dialogTitle", title);
-                SetField(d, "buttonsLayout", buttons);
-                SetField(d, "buttonPrefab", buttonPrefab);
-                SetField(d, "worldTimeOnShow", 0.5f);
+                SceneKit.Set(d, "dialogTitle", title);
+                SceneKit.Set(d, "buttonsLayout", buttons);
+                SceneKit.Set(d, "buttonPrefab", buttonPrefab);
+                SceneKit.Set(d, "worldTimeOnShow", 0.5f);
             });
             string picked = null;
 
@@ -191,7 +191,7 @@ namespace Tests.Framework
         [Fact]
         public void WidgetPanelsLayOutTheirWidgets()
         {
-            UIWidgetPanel panel = Make<UIWidgetPanel>("Grid", p => SetField(p, "layout", LayoutMode.Grid));
+            UIWidgetPanel panel = Make<UIWidgetPanel>("Grid", p => SceneKit.Set(p, "layout", LayoutMode.Grid));
             Assert.NotNull(panel.GetComponent<GridLayoutGroup>());
             panel.SetLayout(LayoutMode.Vertical);
             Step();
@@ -201,7 +201,7 @@ namespace Tests.Framework
             UIWidgetPanel kept = Make<UIWidgetPanel>("Kept", p =>
             {
                 p.gameObject.AddComponent<HorizontalLayoutGroup>();
-                SetField(p, "layout", LayoutMode.Grid);
+                SceneKit.Set(p, "layout", LayoutMode.Grid);
             });
             Assert.True(kept.GetComponent<GridLayoutGroup>() == null);
             Assert.True(Make<UIWidgetPanel>("Plain").GetComponent<LayoutGroup>() == null);
@@ -212,12 +212,12 @@ namespace Tests.Framework
         {
             Settings settings = new GameObject("Settings").AddComponent<Settings>();
             Func<string, PropertyBinder> bind = member => new PropertyBinder { target = settings, memberName = member };
-            Text title = Make<UITextWidget>("Title", w => SetField(w, "binder", bind("Title"))).GetComponent<Text>();
-            Toggle music = Make<UIToggleWidget>("Music", w => SetField(w, "binder", bind("music"))).GetComponent<Toggle>();
+            Text title = Make<UITextWidget>("Title", w => SceneKit.Set(w, "binder", bind("Title"))).GetComponent<Text>();
+            Toggle music = Make<UIToggleWidget>("Music", w => SceneKit.Set(w, "binder", bind("music"))).GetComponent<Toggle>();
             InputField volume = Make<UITextFieldWidget>("Volume", w =>
             {
-                SetField(w, "binder", bind("volume"));
-                SetField(w, "canBeEmpty", false);
+                SceneKit.Set(w, "binder", bind("volume"));
+                SceneKit.Set(w, "canBeEmpty", false);
                 w.GetComponent<InputField>().contentType = InputField.ContentType.IntegerNumber;
             }).GetComponent<InputField>();
             Step();
