@@ -1,0 +1,111 @@
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Game
+{
+    /// <summary>What a click does in a room: walking, interacting, labels, lines, skipping and the cursor.</summary>
+    public class PlayTests : GameTest
+    {
+        static Vector3 Thurber => GameElement.Find<Thurber>().transform.position;
+
+        [Fact]
+        public void WalkingGoesAroundTheWellAndTheCameraFollows()
+        {
+            StartInWellRoom(16f, -2.4f, PickmanState.WELL_ROOM_0, 10.275f, -2.7f);
+            float cameraBefore = CameraControl.mainCamera.transform.position.x;
+
+            // The straight line to (0, -1.7) crosses the floor's notch before the well (y above -2.1 for x 3..5).
+            Play("click 0 -1.7");
+            float lowest = Thurber.y;
+            for (int i = 0; i < 80; i++)
+            {
+                Play("wait 0.1");
+                lowest = System.Math.Min(lowest, Thurber.y);
+            }
+
+            Assert.Equal(0f, Thurber.x, 0.001f);
+            Assert.Equal(-1.7f, Thurber.y, 0.001f);
+            Assert.True(lowest < -2.05f, "walked through the well's notch, lowest y " + lowest);
+            float cameraAfter = CameraControl.mainCamera.transform.position.x;
+            Assert.True(cameraBefore > 10f && cameraAfter < 3f, "camera from " + cameraBefore + " to " + cameraAfter);
+        }
+
+        [Fact]
+        public void ClickingAnElementWalksToItsPointThenPlaysItsLine()
+        {
+            StartInStartRoom();
+
+            string printed = Play("click Lamp") + Until("ThurberSubtitle");
+
+            Assert.Contains("ThurberSubtitle: A kerosene lamp rested on a small table.", printed);
+            Assert.Equal(-1.8f, Thurber.x, 0.001f);
+            Assert.Equal(-1.8f, Thurber.y, 0.001f);
+        }
+
+        [Fact]
+        public void ClickingNearElementsShowsTheirLocalizedNames()
+        {
+            StartInStartRoom();
+
+            string printed = Play("click -2.4 -0.4", "wait 1");
+
+            Assert.Contains("Label: Receipt", printed);
+            Assert.Contains("Label: Kerosene lamp", printed);
+            Assert.Contains("Label: Mural", printed);
+            Assert.DoesNotContain("Label: Cellar door", printed);
+            Assert.DoesNotContain("_name_", printed);
+        }
+
+        [Fact]
+        public void LookAtArticlesAdvanceAndStayOnTheLastLine()
+        {
+            StartInStartRoom();
+
+            string printed = Play("click Leak") + Said("ThurberSubtitle") + Play("click Leak") + Said("walls")
+                + Play("click Leak") + Said("ThurberSubtitle");
+
+            InOrder(printed, "ThurberSubtitle: The old house seemed about to fall down.",
+                "ThurberSubtitle: A huge leak stained the ceiling and the walls.",
+                "ThurberSubtitle: A huge leak stained the ceiling and the walls.");
+        }
+
+        [Fact]
+        public void SubtitlesShowWhileTheCharacterTalks()
+        {
+            StartInStartRoom();
+
+            Play("click Pickman");
+            Until("PickmanSubtitle: Take all the time you need");
+
+            Assert.True(GameObject.Find("PickmanTalk"));
+            Assert.False(GameObject.Find("ThurberTalk"));
+            Assert.True(GameObject.Find("TalkUI").GetComponent<Animator>().GetBool("Talk"));
+            Idle();
+            Assert.False(GameObject.Find("PickmanTalk"));
+            Assert.False(GameObject.Find("TalkUI").GetComponent<Animator>().GetBool("Talk"));
+        }
+
+        [Fact]
+        public void ClickingWhileBusySkipsToTheNextLine()
+        {
+            StartInStartRoom();
+            Play("click Receipt");
+            Until("ThurberSubtitle: On a piece of furniture");
+
+            string printed = Play("wait 0.5", "click 0 -3", "wait 0.2");
+
+            InOrder(printed, "sound: Kill_SFX", "ThurberSubtitle: Pickman had rented the place");
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
+        public void TheCursorShowsIdleInteractionAndBusy()
+        {
+            StartInStartRoom();
+
+            string printed = Play("click Leak") + Said("ThurberSubtitle") + Play("click -3 -3", "wait 1");
+
+            InOrder(printed, "cursor: interaction", "cursor: busy", "cursor: interaction", "cursor: normal");
+        }
+    }
+}
