@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 namespace Tests.Game
 {
@@ -30,14 +29,6 @@ namespace Tests.Game
 
         public void Dispose()
         {
-            // Destroyed with their messages, so that the managers drop the handlers of their static events.
-            foreach (GameObject go in Object.FindObjectsOfType<GameObject>())
-            {
-                if (go != null)
-                {
-                    Object.DestroyImmediate(go);
-                }
-            }
             EngineHost.Reset();
             DataControl.DB.Flush();
             if (Directory.Exists(dataPath))
