@@ -80,6 +80,7 @@ namespace Tests.Game
         public void ChangingLanguageReloadsTheSavedGameInSpanish()
         {
             StartInStartRoom();
+            GameDataHandler.LoadFromSaveState = false; // as in a game begun from the splash
             Play("click Leak");
             Said("The old house");
 
