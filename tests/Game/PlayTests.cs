@@ -11,23 +11,23 @@ namespace Tests.Game
         [Fact]
         public void WalkingGoesAroundTheWellAndTheCameraFollows()
         {
-            StartInWellRoom(16f, -2.4f, PickmanState.WELL_ROOM_0, 10.275f, -2.7f);
+            StartInWellRoom(7f, -3.2f, PickmanState.WELL_ROOM_0, 10.275f, -2.7f);
             float cameraBefore = CameraControl.mainCamera.transform.position.x;
 
-            // The straight line to (0, -1.7) crosses the floor's notch before the well (y above -2.1 for x 3..5).
-            Play("click 0 -1.7");
-            float lowest = Thurber.y;
+            // The straight line to (1, -3.2) crosses the floor's notch before the well (x 3..5, below y -2.7).
+            Play("click 1 -3.2");
+            float highest = Thurber.y;
             for (int i = 0; i < 80; i++)
             {
                 Play("wait 0.1");
-                lowest = System.Math.Min(lowest, Thurber.y);
+                highest = System.Math.Max(highest, Thurber.y);
             }
 
-            Assert.Equal(0f, Thurber.x, 0.001f);
-            Assert.Equal(-1.7f, Thurber.y, 0.001f);
-            Assert.True(lowest < -2.05f, "walked through the well's notch, lowest y " + lowest);
+            Assert.Equal(1f, Thurber.x, 0.001f);
+            Assert.Equal(-3.2f, Thurber.y, 0.001f);
+            Assert.True(highest > -2.75f, "walked through the well's notch, highest y " + highest);
             float cameraAfter = CameraControl.mainCamera.transform.position.x;
-            Assert.True(cameraBefore > 10f && cameraAfter < 3f, "camera from " + cameraBefore + " to " + cameraAfter);
+            Assert.True(cameraBefore > 6f && cameraAfter < 2f, "camera from " + cameraBefore + " to " + cameraAfter);
         }
 
         [Fact]
