@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 using BRADEVIO.Localizations;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -174,7 +175,8 @@ public class Game
     {
         if (string.IsNullOrEmpty(text)) return;
         now[c] = text;
-        if (!shown.TryGetValue(c, out var before) || before != text) Console.WriteLine(c.name + ": " + text);
+        // Rich-text tags (<i>, <size=25>) show as styling, not as text.
+        if (!shown.TryGetValue(c, out var before) || before != text) Console.WriteLine(c.name + ": " + Regex.Replace(text, "<[^>]+>", ""));
     }
 
     /// <summary>Under a disabled Canvas, a transparent CanvasGroup, or the busy dots (shown as the busy cursor).</summary>

@@ -82,7 +82,7 @@ namespace Tests.Game
 
             InOrder(printed, "ThurberSubtitle: I found a crumpled paper", "sound: Well_Lid_Break (Well)",
                 "ThurberSubtitle: Suddenly, a thunderous sound", "PickmanSubtitle: ¡Shh!",
-                "PickmanSubtitle: <size=25><i>Quiet. Wait here.</i></size>", "sound: Pickman_Six_Shots (Well)",
+                "PickmanSubtitle: Quiet. Wait here.", "sound: Pickman_Six_Shots (Well)",
                 "PickmanSubtitle: Who knows what those rats eat", "PickmanSubtitle: Whatever it was");
             Assert.Equal(PickmanState.WELL_ROOM_2, GameElement.Find<Pickman>().Data.state);
         }
