@@ -14,11 +14,51 @@ using Xunit;
 
 namespace Tests.Framework
 {
-    public class NetworkTests : EngineTest
+    public class NetworkTests : EngineTest, IClassFixture<NetworkTests.TrustedCertificate>
     {
         // The test's own settings: a server on this machine's loopback, on a port the system picks.
         const string Host = "127.0.0.1";
         static readonly TimeSpan Timeout = TimeSpan.FromSeconds(10);
+
+        readonly X509Certificate2 trusted;
+
+        public NetworkTests(TrustedCertificate fixture)
+        {
+            trusted = fixture.Certificate;
+        }
+
+        /// <summary>A localhost certificate issued by a CA that this machine trusts while the class's tests run.</summary>
+        public sealed class TrustedCertificate : IDisposable
+        {
+            public readonly X509Certificate2 Certificate;
+            readonly X509Certificate2 ca;
+
+            public TrustedCertificate()
+            {
+                DateTimeOffset now = DateTimeOffset.UtcNow;
+                using RSA caKey = RSA.Create(2048);
+                var caRequest = new CertificateRequest("CN=Framework Tests CA", caKey, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                caRequest.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+                caRequest.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.KeyCertSign, true));
+                using X509Certificate2 issuer = caRequest.CreateSelfSigned(now.AddDays(-1), now.AddDays(1));
+                using RSA key = RSA.Create(2048);
+                using X509Certificate2 issued = LocalhostRequest(key).Create(issuer, now.AddHours(-1), now.AddHours(1), new byte[] { 1, 2, 3, 4 });
+                Certificate = issued.CopyWithPrivateKey(key);
+                ca = X509CertificateLoader.LoadCertificate(issuer.RawData);
+                using var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
+                store.Open(OpenFlags.ReadWrite);
+                store.Add(ca);
+            }
+
+            public void Dispose()
+            {
+                using var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
+                store.Open(OpenFlags.ReadWrite);
+                store.Remove(ca);
+                ca.Dispose();
+                Certificate.Dispose();
+            }
+        }
 
         /// <summary>Runs frames (NetworkManager.Update ticks the connections) while the sockets work, for at most 10 s.</summary>
         static bool Wait(Func<bool> done)
@@ -113,31 +153,10 @@ namespace Tests.Framework
         [Fact]
         public void SslConnectionIsAcceptedWithACertificateThisMachineTrusts()
         {
-            DateTimeOffset now = DateTimeOffset.UtcNow;
-            using RSA caKey = RSA.Create(2048);
-            var caRequest = new CertificateRequest("CN=Framework Tests CA", caKey, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-            caRequest.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
-            caRequest.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.KeyCertSign, true));
-            using X509Certificate2 ca = caRequest.CreateSelfSigned(now.AddDays(-1), now.AddDays(1));
-            using RSA key = RSA.Create(2048);
-            using X509Certificate2 issued = LocalhostRequest(key).Create(ca, now.AddHours(-1), now.AddHours(1), new byte[] { 1, 2, 3, 4 });
-            using X509Certificate2 certificate = issued.CopyWithPrivateKey(key);
-            using X509Certificate2 trustedCa = X509CertificateLoader.LoadCertificate(ca.RawData);
+            List<string> log = Talk(ConnectionType.SSL, trusted, out string served);
 
-            using var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
-            store.Open(OpenFlags.ReadWrite);
-            store.Add(trustedCa);
-            try
-            {
-                List<string> log = Talk(ConnectionType.SSL, certificate, out string served);
-
-                Assert.Equal("ping", served);
-                Assert.Equal(new[] { "accepted", "received pong ping", "reply pong ping", "ended" }, log);
-            }
-            finally
-            {
-                store.Remove(trustedCa);
-            }
+            Assert.Equal("ping", served);
+            Assert.Equal(new[] { "accepted", "received pong ping", "reply pong ping", "ended" }, log);
         }
 
         [Fact]
@@ -151,6 +170,65 @@ namespace Tests.Framework
 
             Assert.NotEqual("ping", served);
             Assert.Equal(new[] { "refused" }, log);
+        }
+
+        [Theory]
+        [InlineData(ConnectionType.TCP)]
+        [InlineData(ConnectionType.SSL)]
+        public void ConnectionToAPortWhereNothingListensIsRefusedAndTheRunGoesOn(ConnectionType type)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var log = new List<string>();
+
+            Connection connection = NetworkManager.StartConnection(Host, port, type, () => log.Add("accepted"), () => log.Add("refused"));
+            connection.OnNetworkEvent += e => log.Add(e.Event.ToString());
+            Assert.True(Wait(() => log.Contains("refused")));
+            StepUntil(() => false, 20, 0.1f, 10);
+
+            Assert.Equal(new[] { "CONNECTION_REFUSED", "refused" }, log);
+        }
+
+        [Theory]
+        [InlineData(ConnectionType.TCP)]
+        [InlineData(ConnectionType.SSL)]
+        public void ClosingALiveConnectionStopsItsReadQuietly(ConnectionType type)
+        {
+            X509Certificate2 certificate = type == ConnectionType.SSL ? trusted : null;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var log = new List<string>();
+            try
+            {
+                Task<Stream> server = Task.Run(async () =>
+                {
+                    Stream stream = (await listener.AcceptTcpClientAsync()).GetStream();
+                    if (certificate != null)
+                    {
+                        var tls = new SslStream(stream);
+                        await tls.AuthenticateAsServerAsync(certificate);
+                        stream = tls;
+                    }
+                    return stream;
+                });
+                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                Connection connection = NetworkManager.StartConnection(Host, port, type, () => log.Add("accepted"), () => log.Add("refused"));
+                connection.OnNetworkEvent += e => log.Add(e.Event.ToString());
+                Assert.True(Wait(() => log.Contains("accepted")));
+                StepUntil(() => false, 10, 0.01f, 10);
+
+                connection.Close();
+                StepUntil(() => false, 20, 0.1f, 10);
+
+                Assert.Equal(new[] { "CONNECTION_ACCEPTED", "accepted" }, log);
+                server.WaitAsync(Timeout).Result.Dispose();
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
 
         static CertificateRequest LocalhostRequest(RSA key)

@@ -55,10 +55,9 @@ namespace BRADEVIO.Network
 		private void OnConnected( IAsyncResult ar )
 		{
 			timer.OnTimer -= TryConnectionTimeout;
-			client.EndConnect( ar );
-
 			try
 			{
+				client.EndConnect( ar );
 				stream = new SslStream( client.GetStream(), true, ValidateCert, null );
 				stream.AuthenticateAsClient( host );
 
@@ -100,7 +99,16 @@ namespace BRADEVIO.Network
 		public void ReceiveCallback( IAsyncResult ar )
 		{
 			// EndRead from the Stream instead of the Client
-			int received = stream.EndRead( ar );
+			int received;
+			try
+			{
+				received = stream.EndRead( ar );
+			}
+			catch( ObjectDisposedException )
+			{
+				// Close() was called while reading
+				return;
+			}
 
 			// If no bytes; Lost Connection
 			if( received == 0 )

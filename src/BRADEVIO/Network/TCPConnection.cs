@@ -38,12 +38,16 @@ namespace BRADEVIO.Network
 
 		protected virtual void OnConnected( IAsyncResult ar )
 		{
-			client.EndConnect( ar );
-
 			try
 			{
+				client.EndConnect( ar );
 				stream = client.GetStream();
 				StoreNetEvent( NetworkEventType.CONNECTION_ACCEPTED );
+			}
+			catch( SocketException )
+			{
+				StoreNetEvent( NetworkEventType.CONNECTION_REFUSED );
+				return;
 			}
 			catch( Exception e )
 			{
@@ -81,7 +85,16 @@ namespace BRADEVIO.Network
 
 		public void ReceiveCallback( IAsyncResult ar )
 		{
-			int received = stream.EndRead( ar );
+			int received;
+			try
+			{
+				received = stream.EndRead( ar );
+			}
+			catch( ObjectDisposedException )
+			{
+				// Close() was called while reading
+				return;
+			}
 
 			if( received > 0 )
 			{
