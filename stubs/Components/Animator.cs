@@ -13,9 +13,6 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController;
 
-        /// <summary>The state that Play last started.</summary>
-        public string CurrentState { get; private set; }
-
         public void SetBool(string name, bool value) => bools[name] = value;
 
         /// <summary>A bool parameter, or whether a trigger is set.</summary>
@@ -23,15 +20,12 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value) => ints[name] = value;
 
-        public int GetInteger(string name) => ints.TryGetValue(name, out var value) ? value : 0;
-
         public void SetTrigger(string name) => bools[name] = true;
 
         public void ResetTrigger(string name) => bools[name] = false;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
-            CurrentState = stateName;
         }
     }
 
@@ -50,10 +44,6 @@ namespace UnityEngine
     public class AnimatorOverrideController : RuntimeAnimatorController
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-
-        public AnimatorOverrideController()
-        {
-        }
 
         public AnimatorOverrideController(RuntimeAnimatorController controller)
         {
