@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public Transform transform => go.transform;
 
-        public Component GetComponent(System.Type type) => go.GetComponent(type);
-
         public T GetComponent<T>() => go.GetComponent<T>();
 
         public T[] GetComponents<T>() => go.GetComponents<T>();

@@ -11,7 +11,6 @@ namespace UnityEngine
         {
             Input.NextFrame();
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             time += Time.deltaTime;
             inStep = true;
@@ -198,7 +197,7 @@ namespace UnityEngine
             prefabDepth = 0;
             time = 0;
             Time.timeScale = 1f;
-            Time.deltaTime = Time.unscaledDeltaTime = 0f;
+            Time.deltaTime = 0f;
             Time.frameCount = 0;
             Input.ResetState();
             EngineHost.QuitRequested = false;

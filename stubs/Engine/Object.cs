@@ -21,8 +21,6 @@ namespace UnityEngine
         /// <summary>A copy for objects that are neither GameObject nor Component.</summary>
         internal virtual Object CloneObject() => (Object)MemberwiseClone();
 
-        public static Object Instantiate(Object original) => Engine.Clone(original);
-
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
 
         /// <summary>Destroys the object at the end of the frame, or after t seconds of scaled time.</summary>

@@ -11,9 +11,7 @@ namespace UnityEngine
     {
         /// <summary>The frame's step times timeScale.</summary>
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static float time => (float)Engine.time;
         public static int frameCount { get; internal set; }
     }
 

@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public Transform root => m_parent == null ? this : m_parent.root;
 
-        public int childCount => children.Count;
-
         public Transform GetChild(int index) => children[index];
 
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
