@@ -15,10 +15,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => calls.Add(call);
 
-        public void RemoveListener(UnityAction call) => calls.RemoveAll(c => c == call);
-
-        public void RemoveAllListeners() => calls.Clear();
-
         public void Invoke()
         {
             foreach (var call in calls.ToArray())
@@ -36,8 +32,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
 
         public void RemoveListener(UnityAction<T0> call) => calls.RemoveAll(c => c == call);
-
-        public void RemoveAllListeners() => calls.Clear();
 
         public void Invoke(T0 arg0)
         {
