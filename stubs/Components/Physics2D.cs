@@ -23,7 +23,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
     }
 
     public static class Physics2D
@@ -68,7 +67,7 @@ namespace UnityEngine
         {
             return At(ray.origin, layerMask)
                 .Where(c => c.transform.position.z >= ray.origin.z && c.transform.position.z - ray.origin.z <= distance)
-                .Select(c => new RaycastHit2D { collider = c, point = ray.origin })
+                .Select(c => new RaycastHit2D { collider = c })
                 .ToArray();
         }
 
