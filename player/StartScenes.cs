@@ -133,7 +133,7 @@ public static class StartScenes
         Label("DotsShadow", dots.transform, new Rect(1182, 18, 80, 40), null);
 
         var tap = Object("TapEffect", root.transform);
-        Add<SpriteRenderer>(tap).sprite = SceneKit.Sprite;
+        Add<SpriteRenderer>(tap);
         ui.tapEffect = Add<TapEffect>(tap);
     }
 

@@ -39,7 +39,7 @@ public static class Rooms
     static GameObject SpriteObject(string name, Transform parent, Vector3 localPosition = default)
     {
         var go = K.Object(name, parent, localPosition);
-        go.AddComponent<SpriteRenderer>().sprite = K.Sprite;
+        go.AddComponent<SpriteRenderer>();
         return go;
     }
 
@@ -124,7 +124,7 @@ public static class Rooms
         Element<PaintingsStack>("PaintingsStack", new Vector3(4.2f, -0.9f), new Vector2(1f, 1.2f));
 
         var door = Element<DoorToWell>("DoorToWell", new Vector3(5.6f, -0.2f), new Vector2(1.1f, 3.2f));
-        door.gameObject.AddComponent<SpriteRenderer>().sprite = K.Sprite;
+        door.gameObject.AddComponent<SpriteRenderer>();
         door.openedDoorSprite = SpriteObject("OpenedDoor", door.transform);
         door.location = "WellRoom";
         door.doorId = "Door";
@@ -159,7 +159,7 @@ public static class Rooms
         K.Animator(curtain.gameObject, ("Curtain_idle", 1f), ("Curtain_down", 1f), ("Curtain_fall", 2f));
         curtain.beholdPosition = K.Object("BeholdPosition", curtain.transform, new Vector3(0f, -3.9f, 0f)).transform;
         Element<FinalPainting>("FinalPainting", new Vector3(-12f, 0.9f, 0.2f), new Vector2(2.8f, 3.2f));
-        Element<Picture>("Picture", new Vector3(-10.9f, -0.5f, -0.1f), new Vector2(0.5f, 0.5f)).gameObject.AddComponent<SpriteRenderer>().sprite = K.Sprite;
+        Element<Picture>("Picture", new Vector3(-10.9f, -0.5f, -0.1f), new Vector2(0.5f, 0.5f)).gameObject.AddComponent<SpriteRenderer>();
         Element<CementeryPainting>("CementeryPainting", new Vector3(-16f, 0.9f), new Vector2(1.6f, 2f));
         Marker("PickmanPositionDarkness0", -3.6f, -2.8f);
         Marker("PickmanPosition1", -9.6f, -2.3f);

@@ -17,12 +17,7 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
-        /// <summary>Size of the drawn sprite in local units.</summary>
-        public Vector2 size = Vector2.one;
-
-        internal override Vector2 Size => size;
     }
 
     public class MeshRenderer : Renderer
