@@ -1,8 +1,6 @@
 // Engine stand-in: UnityEngine.EventSystems: the EventSystem (UI hit tests, mouse clicks on UI), its event data and EventTrigger.
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
@@ -38,46 +36,9 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject;
     }
 
-    public enum EventTriggerType
+    /// <summary>The scripts only turn it on and off.</summary>
+    public class EventTrigger : MonoBehaviour
     {
-        PointerEnter = 0,
-        PointerExit = 1,
-        PointerDown = 2,
-        PointerUp = 3,
-        PointerClick = 4
-    }
-
-    /// <summary>Runs its PointerClick entries on a click while it and its parent CanvasGroups are interactable.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler
-    {
-        [Serializable]
-        public class TriggerEvent : UnityEvent<BaseEventData>
-        {
-        }
-
-        [Serializable]
-        public class Entry
-        {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
-            public TriggerEvent callback = new TriggerEvent();
-        }
-
-        public List<Entry> triggers = new List<Entry>();
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (!CanvasGroup.All(transform, g => g.interactable))
-            {
-                return;
-            }
-            foreach (var entry in triggers.ToArray())
-            {
-                if (entry.eventID == EventTriggerType.PointerClick)
-                {
-                    entry.callback.Invoke(eventData);
-                }
-            }
-        }
     }
 
     public class EventSystem : UIBehaviour

@@ -58,7 +58,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Dropdown : Selectable, IPointerClickHandler
+    public class Dropdown : Selectable
     {
         [SerializeField]
         int m_Value;
@@ -77,11 +77,6 @@ namespace UnityEngine.UI
                     onValueChanged.Invoke(value);
                 }
             }
-        }
-
-        /// <summary>The engine pops up the option list here; the host picks an option by setting value.</summary>
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
         }
     }
 
