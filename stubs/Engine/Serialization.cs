@@ -110,12 +110,6 @@ namespace UnityEngine
                 foreach (object x in list) n.Add(CopyValue(x, map, depth + 1));
                 return n;
             }
-            if (v is IDictionary dict)
-            {
-                var n = (IDictionary)Activator.CreateInstance(t);
-                foreach (DictionaryEntry e in dict) n[CopyValue(e.Key, map, depth + 1)] = CopyValue(e.Value, map, depth + 1);
-                return n;
-            }
             if (!IsComposite(t) && (t.Assembly != engine || v is IEnumerable)) return v;
             object made = Create(t);
             Copy(v, made, t, map, depth + 1);
