@@ -33,7 +33,7 @@ public class SmoothFollowCamera2D : MonoBehaviour
         }
         float halfHeight = cam.orthographicSize;
         float halfWidth = halfHeight * cam.aspect;
-        float t = centerNow ? 1 : 1 - System.MathF.Exp(-smoothing * Time.deltaTime);
+        float t = centerNow ? 1 : 1 - Mathf.Exp(-smoothing * Time.deltaTime);
         centerNow = false;
         Vector3 position = transform.position;
         Vector3 goal = target.position;

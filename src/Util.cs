@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Small helpers of the game.
 /// </summary>
@@ -15,12 +17,12 @@ public static class Util
         /// </summary>
         public static float GetNoise(float x, float y, float z)
         {
-            int xi = (int)System.MathF.Floor(x) & 255;
-            int yi = (int)System.MathF.Floor(y) & 255;
-            int zi = (int)System.MathF.Floor(z) & 255;
-            x -= System.MathF.Floor(x);
-            y -= System.MathF.Floor(y);
-            z -= System.MathF.Floor(z);
+            int xi = (int)Mathf.Floor(x) & 255;
+            int yi = (int)Mathf.Floor(y) & 255;
+            int zi = (int)Mathf.Floor(z) & 255;
+            x -= Mathf.Floor(x);
+            y -= Mathf.Floor(y);
+            z -= Mathf.Floor(z);
             float u = Fade(x), v = Fade(y), w = Fade(z);
             int a = perm[xi] + yi, aa = perm[a] + zi, ab = perm[a + 1] + zi;
             int b = perm[xi + 1] + yi, ba = perm[b] + zi, bb = perm[b + 1] + zi;
@@ -29,7 +31,7 @@ public static class Util
                     Lerp(u, Grad(perm[ab], x, y - 1, z), Grad(perm[bb], x - 1, y - 1, z))),
                 Lerp(v, Lerp(u, Grad(perm[aa + 1], x, y, z - 1), Grad(perm[ba + 1], x - 1, y, z - 1)),
                     Lerp(u, Grad(perm[ab + 1], x, y - 1, z - 1), Grad(perm[bb + 1], x - 1, y - 1, z - 1))));
-            return System.Math.Clamp((n + 1) * 0.5f, 0f, 1f);
+            return Mathf.Clamp01((n + 1) * 0.5f);
         }
 
         private static float Fade(float t)
