@@ -7,23 +7,16 @@ namespace Tests.Game
     public class StoryTests : GameTest
     {
         [Fact]
-        public void StartShowsTheSplashThenTheTitle()
-        {
-            string printed = game.Start() + Until("StartMessage: Click to start", 15f);
-
-            InOrder(printed, "scene: Splash", "scene: GameStart", "scene: Opening", "TitleText: Pickman's Model");
-            Assert.Contains("MenuButtonLabel: Menu", printed);
-        }
-
-        [Fact]
         public void TheIntroNarrationLeadsToStartRoom()
         {
-            string printed = game.Start() + Until("StartMessage", 15f) + Idle() + Play("click StartButton")
+            string printed = game.Start() + Until("StartMessage: Click to start", 15f) + Idle() + Play("click StartButton")
                 + Until("PickmanSubtitle", 120f);
 
-            InOrder(printed, "NarratorSubs: I told you I don't like taking the subway anymore!",
+            InOrder(printed, "scene: Splash", "scene: GameStart", "scene: Opening", "TitleText: Pickman's Model",
+                "NarratorSubs: I told you I don't like taking the subway anymore!",
                 "NarratorSubs: What I'm about to tell you happened in Pickman's studio", "scene: StartRoom",
                 "PickmanSubtitle: As I promised you, Thurber, this is my place of work.");
+            Assert.Contains("MenuButtonLabel: Menu", printed);
         }
 
         [Fact]
