@@ -194,7 +194,7 @@ namespace Tests.Framework
         [Theory]
         [InlineData(ConnectionType.TCP)]
         [InlineData(ConnectionType.SSL)]
-        public void ClosingALiveConnectionStopsItsReadQuietly(ConnectionType type)
+        public async Task ClosingALiveConnectionStopsItsReadQuietly(ConnectionType type)
         {
             X509Certificate2 certificate = type == ConnectionType.SSL ? trusted : null;
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -223,7 +223,7 @@ namespace Tests.Framework
                 StepUntil(() => false, 20, 0.1f, 10);
 
                 Assert.Equal(new[] { "CONNECTION_ACCEPTED", "accepted" }, log);
-                server.WaitAsync(Timeout).Result.Dispose();
+                (await server.WaitAsync(Timeout)).Dispose();
             }
             finally
             {
