@@ -197,16 +197,46 @@ namespace Tests.Framework
             Frame();
             Assert.Equal(KeyEvent.Down, touch.Buttons[0].CurrentEvent);
             Assert.Equal(new Vector3(300, 200, 0), touch.GetPosition());
+
+            // A drag, then a second finger: the drag stops and does not jump on when one finger is left.
+            EngineHost.SetTouches(new Touch { position = new Vector2(320, 200), phase = TouchPhase.Moved });
+            Frame();
+            Assert.Equal(new Vector3(-20, 0, 0), touch.DeltaDrag);
+            EngineHost.SetTouches(new Touch { position = new Vector2(320, 200) }, new Touch { fingerId = 1, position = new Vector2(500, 200) });
+            Frame();
+            Assert.False(touch.Dragging);
+            Assert.Equal(Vector3.zero, touch.DeltaDrag);
+            EngineHost.SetTouches(new Touch { position = new Vector2(330, 200), phase = TouchPhase.Moved });
+            Frame();
+            Assert.False(touch.Dragging);
+            Assert.Equal(Vector3.zero, touch.DeltaDrag);
+            Assert.Equal(new Vector3(330, 200, 0), touch.GetPosition());
+
             EngineHost.SetTouches();
             Frame();
             Assert.Equal(KeyEvent.Pressed, touch.Buttons[0].CurrentEvent);
-            Assert.Equal(new Vector3(300, 200, 0), touch.GetPosition());
+            Assert.Equal(new Vector3(330, 200, 0), touch.GetPosition());
+        }
+
+        [Fact]
+        public void TouchesThatSimulateTheMouseGetAMousePointer()
+        {
+            EngineHost.SetMousePresent(false);
+            EngineHost.SetTouchSupported(true);
+            var go = new GameObject("InputManager");
+            go.SetActive(false);
+            SceneKit.Set(go.AddComponent<InputManager>(), "simulateMouseWithTouches", true);
+            go.SetActive(true);
+
+            Assert.Equal(PointerType.SimulatedMouse, InputManager.PointerType);
+            Assert.IsType<MouseTracker>(InputManager.RegisterPointer());
         }
 
         [Fact]
         public void PinchTrackerMeasuresTwoTouchesAsASpecialTracker()
         {
             StartInput();
+            Assert.Null(InputManager.GetSpecialTracker<PinchTracker>("Default", "Pinch"));
             PinchTracker pinch = InputManager.RegisterSpecialTracker<PinchTracker>("Default", "Pinch");
             Assert.Same(pinch, InputManager.GetSpecialTracker<PinchTracker>("Default", "Pinch"));
 

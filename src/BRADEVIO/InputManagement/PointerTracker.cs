@@ -227,10 +227,12 @@ namespace BRADEVIO.InputManagement {
             if(Input.touches.Length > 1)
             {
                 dragging = false;
+                mayDrag = false;
+                deltaDrag = Vector3.zero;
                 return;
             }
 
-            if (buttons[0].CurrentEvent == KeyEvent.HoldStart || buttons[0].CurrentEvent == KeyEvent.Down)
+            if (!dragging && (buttons[0].CurrentEvent == KeyEvent.HoldStart || buttons[0].CurrentEvent == KeyEvent.Down))
             {
                 startHoldPosition = GetPosition();
                 mayDrag = true;

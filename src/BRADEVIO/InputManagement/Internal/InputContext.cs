@@ -77,6 +77,7 @@ namespace BRADEVIO.InputManagement.Internal
             switch (InputManager.PointerType)
             {
                 case PointerType.Mouse:
+                case PointerType.SimulatedMouse:
                     pointer = new MouseTracker();
                     break;
 
@@ -173,7 +174,7 @@ namespace BRADEVIO.InputManagement.Internal
         /// <returns></returns>
         public T GetSpecialTracker<T>(string trackerName) where T : InputTracker
         {
-            return specialTrackers.Find(match: (t) => { return t.Name == trackerName; }) as T;
+            return specialTrackers?.Find(match: (t) => { return t.Name == trackerName; }) as T;
         }
 
         /// <summary>
