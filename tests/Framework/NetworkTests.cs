@@ -173,9 +173,11 @@ namespace Tests.Framework
         }
 
         [Theory]
-        [InlineData(ConnectionType.TCP)]
-        [InlineData(ConnectionType.SSL)]
-        public void ConnectionToAPortWhereNothingListensIsRefusedAndTheRunGoesOn(ConnectionType type)
+        [InlineData(ConnectionType.TCP, Host)]
+        [InlineData(ConnectionType.SSL, Host)]
+        [InlineData(ConnectionType.TCP, "no such host")]
+        [InlineData(ConnectionType.SSL, "no such host")]
+        public void ConnectionToAPortWhereNothingListensIsRefusedAndTheRunGoesOn(ConnectionType type, string host)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -183,7 +185,7 @@ namespace Tests.Framework
             listener.Stop();
             var log = new List<string>();
 
-            Connection connection = NetworkManager.StartConnection(Host, port, type, () => log.Add("accepted"), () => log.Add("refused"));
+            Connection connection = NetworkManager.StartConnection(host, port, type, () => log.Add("accepted"), () => log.Add("refused"));
             connection.OnNetworkEvent += e => log.Add(e.Event.ToString());
             Assert.True(Wait(() => log.Contains("refused")));
             StepUntil(() => false, 20, 0.1f, 10);
@@ -192,9 +194,11 @@ namespace Tests.Framework
         }
 
         [Theory]
-        [InlineData(ConnectionType.TCP)]
-        [InlineData(ConnectionType.SSL)]
-        public async Task ClosingALiveConnectionStopsItsReadQuietly(ConnectionType type)
+        [InlineData(ConnectionType.TCP, false)]
+        [InlineData(ConnectionType.SSL, false)]
+        [InlineData(ConnectionType.TCP, true)]
+        [InlineData(ConnectionType.SSL, true)]
+        public async Task ClosingALiveConnectionStopsItsReadQuietlyAndAResetEndsIt(ConnectionType type, bool resetByServer)
         {
             X509Certificate2 certificate = type == ConnectionType.SSL ? trusted : null;
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -202,32 +206,75 @@ namespace Tests.Framework
             var log = new List<string>();
             try
             {
-                Task<Stream> server = Task.Run(async () =>
+                Task<(TcpClient, Stream)> server = Task.Run(async () =>
                 {
-                    Stream stream = (await listener.AcceptTcpClientAsync()).GetStream();
+                    TcpClient client = await listener.AcceptTcpClientAsync();
+                    Stream stream = client.GetStream();
                     if (certificate != null)
                     {
                         var tls = new SslStream(stream);
                         await tls.AuthenticateAsServerAsync(certificate);
                         stream = tls;
                     }
-                    return stream;
+                    return (client, stream);
                 });
                 int port = ((IPEndPoint)listener.LocalEndpoint).Port;
                 Connection connection = NetworkManager.StartConnection(Host, port, type, () => log.Add("accepted"), () => log.Add("refused"));
                 connection.OnNetworkEvent += e => log.Add(e.Event.ToString());
+                connection.OnConnectionEnded = () => log.Add("ended");
                 Assert.True(Wait(() => log.Contains("accepted")));
                 StepUntil(() => false, 10, 0.01f, 10);
+                (TcpClient served, Stream stream) = await server.WaitAsync(Timeout);
 
+                if (resetByServer)
+                {
+                    served.Client.Close(0);
+                    Assert.True(Wait(() => log.Contains("ended")));
+                }
                 connection.Close();
                 StepUntil(() => false, 20, 0.1f, 10);
 
-                Assert.Equal(new[] { "CONNECTION_ACCEPTED", "accepted" }, log);
-                (await server.WaitAsync(Timeout)).Dispose();
+                Assert.Equal(resetByServer ? new[] { "CONNECTION_ACCEPTED", "accepted", "CONNECTION_ENDED", "ended" } : new[] { "CONNECTION_ACCEPTED", "accepted" }, log);
+                stream.Dispose();
             }
             finally
             {
                 listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void SslConnectThatTakesOverASecondIsRefusedAndNotAcceptedLater()
+        {
+            // The listener's queue holds two connections: with both waiting, the next connect waits too.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start(1);
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            var waiting = new List<TcpClient> { new TcpClient(Host, port), new TcpClient(Host, port) };
+            var log = new List<string>();
+            try
+            {
+                Connection connection = NetworkManager.StartConnection(Host, port, ConnectionType.SSL, () => log.Add("accepted"), () => log.Add("refused"));
+                connection.OnNetworkEvent += e => log.Add(e.Event.ToString());
+                Assert.True(StepUntil(() => log.Contains("refused"), 100, 0.05f, 10));
+
+                // Then the server takes what waits, and would take that connection too.
+                Task.Run(async () =>
+                {
+                    await listener.AcceptTcpClientAsync();
+                    await listener.AcceptTcpClientAsync();
+                    TcpClient late = await listener.AcceptTcpClientAsync();
+                    await new SslStream(late.GetStream()).AuthenticateAsServerAsync(trusted);
+                });
+                StepUntil(() => false, 60, 0.05f, 50);
+
+                Assert.Equal(new[] { "CONNECTION_REFUSED", "refused" }, log);
+                connection.Close();
+            }
+            finally
+            {
+                listener.Stop();
+                waiting.ForEach(c => c.Dispose());
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Security;
 using System.Net.Sockets;
@@ -43,13 +44,15 @@ namespace BRADEVIO.Network
 				else
 				{
 					Debug.Log( e.ToString() );
+					StoreNetEvent( NetworkEventType.CONNECTION_REFUSED );
 				}
 			}
 		}
 
 		private void TryConnectionTimeout()
 		{
-			StoreNetEvent( NetworkEventType.CONNECTION_REFUSED );
+			// Aborts the connect: OnConnected then stores the refusal
+			client.Close();
 		}
 
 		private void OnConnected( IAsyncResult ar )
@@ -107,6 +110,12 @@ namespace BRADEVIO.Network
 			catch( ObjectDisposedException )
 			{
 				// Close() was called while reading
+				return;
+			}
+			catch( IOException )
+			{
+				// The remote side reset the connection
+				StoreNetEvent( NetworkEventType.CONNECTION_ENDED );
 				return;
 			}
 

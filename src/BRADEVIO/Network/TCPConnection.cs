@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -32,6 +33,7 @@ namespace BRADEVIO.Network
 				else
 				{
 					UnityEngine.Debug.Log( e.ToString() );
+					StoreNetEvent( NetworkEventType.CONNECTION_REFUSED );
 				}
 			}
 		}
@@ -93,6 +95,12 @@ namespace BRADEVIO.Network
 			catch( ObjectDisposedException )
 			{
 				// Close() was called while reading
+				return;
+			}
+			catch( IOException )
+			{
+				// The remote side reset the connection
+				StoreNetEvent( NetworkEventType.CONNECTION_ENDED );
 				return;
 			}
 
