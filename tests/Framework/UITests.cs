@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using BRADEVIO;
 using BRADEVIO.InputManagement;
@@ -18,6 +19,7 @@ namespace Tests.Framework
         {
             public bool music = true;
             public int volume = 3;
+            public float gamma = 1.5f;
             public string Title { get; set; } = "Pickman";
         }
 
@@ -74,6 +76,10 @@ namespace Tests.Framework
             UIObject hidden = Make<UIObject>("Hidden", o => SceneKit.Set(o, "hideOnAwake", true));
             Assert.False(hidden.gameObject.activeSelf);
             Assert.Null(UIManager.GetObject("Hidden"));
+
+            // A reloaded scene registers its object under the same name again.
+            UIObject reloaded = Make<UIObject>("UITests.Popup", o => SceneKit.Set(o, "register", true));
+            Assert.Same(reloaded, UIManager.GetObject("UITests.Popup"));
         }
 
         [Fact]
@@ -101,6 +107,14 @@ namespace Tests.Framework
             Step();
             Assert.True(b == null);
             Assert.Same(c, panel.GetObject(1));
+
+            // Without a current object set in the inspector, the first child added is the current one.
+            UIObject d = Make<UIObject>("D"), e = Make<UIObject>("E");
+            UIObjectPanel added = Make<UIObjectPanel>("Added");
+            added.AddUIObject(d);
+            added.AddUIObject(e);
+            added.SetChildState("E", true);
+            Assert.Equal((false, true), (d.gameObject.activeSelf, e.gameObject.activeSelf));
         }
 
         [Fact]
@@ -242,6 +256,39 @@ namespace Tests.Framework
             volume.onEndEdit.Invoke("");
             Assert.Equal("7", volume.text);
             Assert.Equal(7, settings.volume);
+            volume.text = "-";
+            volume.onEndEdit.Invoke("-");
+            Assert.Equal("7", volume.text);
+            Assert.Equal(7, settings.volume);
+
+            // An unset string shows as empty.
+            settings.Title = null;
+            Step();
+            Assert.Equal("", title.text);
+            settings.Title = "Pickman";
+            Step();
+            Assert.Equal("Pickman", title.text);
+
+            // Decimals are written with a dot whatever the machine's culture.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                InputField gamma = Make<UITextFieldWidget>("Gamma", w =>
+                {
+                    SceneKit.Set(w, "binder", bind("gamma"));
+                    w.GetComponent<InputField>().contentType = InputField.ContentType.DecimalNumber;
+                }).GetComponent<InputField>();
+                Step();
+                Assert.Equal("1.5", gamma.text);
+                gamma.text = "2.25";
+                gamma.onEndEdit.Invoke("2.25");
+                Assert.Equal(2.25f, settings.gamma);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

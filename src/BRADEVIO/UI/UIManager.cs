@@ -16,7 +16,7 @@ namespace BRADEVIO.UI
         public static void RegisterUIObject(UIObject obj)
         {
             
-            uiObjects.Add(obj.name, obj);
+            uiObjects[obj.name] = obj;
         }
 
         /// <summary>

@@ -48,6 +48,7 @@ namespace BRADEVIO.UI
                 //Set event handler
                 if (!state)
                 {
+                    uiAnimator.GetComponent<AnimationEventListener>().OnAnimationEvent -= OnHide;
                     uiAnimator.GetComponent<AnimationEventListener>().OnAnimationEvent += OnHide;            
                 }
             }

@@ -18,6 +18,10 @@ namespace BRADEVIO.UI
             {
                 obj.Hide();
             }
+            else if (currentObject == null)
+            {
+                currentObject = obj;
+            }
 
             base.AddUIObject(obj);
         }
@@ -44,6 +48,7 @@ namespace BRADEVIO.UI
                 if (obj != currentObject)
                 {
                     Debug.Log("[UIObjectPanel] Trying to hide an object already hidden");
+                    return;
                 }
 
                 obj.SetState(false, instant);
@@ -70,6 +75,7 @@ namespace BRADEVIO.UI
                 if (obj != currentObject)
                 {
                     Debug.Log("[UIObjectPanel] Trying to hide an object already hidden");
+                    return;
                 }
 
                 obj.SetState(false, instant);

@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using BRADEVIO.Serialization;
 
 using UnityEngine;
@@ -23,7 +25,7 @@ namespace BRADEVIO.UI
             inputField = GetComponent<InputField>();
             //Bind properties
             binder.Bind();
-            inputField.text = lastValue = binder.GetValue().ToString();
+            inputField.text = lastValue = Convert.ToString(binder.GetValue(), CultureInfo.InvariantCulture);
             inputField.onEndEdit.AddListener(OnEndEdit);
         }
 
@@ -40,10 +42,26 @@ namespace BRADEVIO.UI
                 switch (inputField.contentType)
                 {
                     case InputField.ContentType.IntegerNumber:
-                        binder.SetValue(int.Parse(txt));
+                        int intValue;
+                        if (int.TryParse(txt, NumberStyles.Integer, CultureInfo.InvariantCulture, out intValue))
+                        {
+                            binder.SetValue(intValue);
+                        }
+                        else
+                        {
+                            inputField.text = lastValue;
+                        }
                         break;
                     case InputField.ContentType.DecimalNumber:
-                        binder.SetValue(float.Parse(txt));
+                        float floatValue;
+                        if (float.TryParse(txt, NumberStyles.Float, CultureInfo.InvariantCulture, out floatValue))
+                        {
+                            binder.SetValue(floatValue);
+                        }
+                        else
+                        {
+                            inputField.text = lastValue;
+                        }
                         break;
                     case InputField.ContentType.Autocorrected:
                     case InputField.ContentType.Standard:
@@ -57,7 +75,7 @@ namespace BRADEVIO.UI
 
         private void Update()
         {
-            string val = binder.GetValue().ToString();
+            string val = Convert.ToString(binder.GetValue(), CultureInfo.InvariantCulture);
             if (val != lastValue)
             {
                 inputField.text = lastValue = val;

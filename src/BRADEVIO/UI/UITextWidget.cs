@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,13 +21,13 @@ namespace BRADEVIO.UI
 
             binder.Bind();
 
-            lastValue = binder.GetValue().ToString();
+            lastValue = Convert.ToString(binder.GetValue());
             textComponent.text = lastValue;
         }
 
         private void Update()
         {
-            string val = binder.GetValue().ToString();
+            string val = Convert.ToString(binder.GetValue());
             if(val != lastValue)
             {
                 textComponent.text = lastValue = val;
