@@ -8,10 +8,11 @@ namespace Tests.Framework
 {
     public class NavigationTests : EngineTest
     {
-        /// <summary>A U-shaped floor, counter-clockwise, edited from the default triangle as the editor does.</summary>
+        /// <summary>A U-shaped floor, counter-clockwise, edited from the default triangle as the editor does; its points are world points, wherever its object stands.</summary>
         static NavMesh2D UFloor()
         {
             NavMesh2D floor = new GameObject("Floor").AddComponent<NavMesh2D>();
+            floor.transform.position = new Vector3(3, -2, 0);
             Vector2[] u = { new Vector2(0, 0), new Vector2(6, 0), new Vector2(6, 4), new Vector2(4, 4), new Vector2(4, 1), new Vector2(2, 1), new Vector2(2, 4), new Vector2(0, 4) };
             for (int i = 0; i < 3; i++)
             {

@@ -82,7 +82,7 @@ namespace BRADEVIO.Navigation
 				{
 					Waypoint wp		= new GameObject( "Waypoint" + i ).AddComponent< Waypoint >();
 					wp.transform.SetParent( transform );
-                    wp.transform.localPosition = vertices[i];
+                    wp.transform.position = vertices[i];
 					waypoints.Add( wp );
 				}
 			}
