@@ -70,10 +70,14 @@ namespace BRADEVIO
                     elapsed += tickStep;
                 }
                 elapsed = 0;
+                if (!loop)
+                {
+                    // Done before OnTimer, which may start the timer again
+                    routine = null;
+                }
                 OnTimer?.Invoke();
             }
             while (loop);
-            routine = null;
         }
     }
 }

@@ -63,7 +63,8 @@ namespace BRADEVIO.Localizations
     {
         public static string To(this string defaultValue, string key)
         {
-            return Localization.Get(key);
+            string value = Localization.Get(key);
+            return value == key ? defaultValue : value;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -189,7 +190,7 @@ namespace BRADEVIO.Localizations
 
             // Search for csv file.
             List<string> allLocalesList
-                = new List<string>(Languages.lang.Values);
+                = new List<string>(Languages.lang.Values.Distinct());
             List<string> availableLocalesList = new List<string>();
             foreach (string l in allLocalesList)
             {
