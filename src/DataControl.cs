@@ -42,9 +42,9 @@ public class DataControl
 
             if (ks.Length == 2)
             {
-                Dictionary<string, Data> allLocationElementsData = elementsData[ks[0]];
+                Dictionary<string, Data> allLocationElementsData;
 
-                if (allLocationElementsData.ContainsKey(ks[1]))
+                if (elementsData.TryGetValue(ks[0], out allLocationElementsData) && allLocationElementsData.ContainsKey(ks[1]))
                     return allLocationElementsData[ks[1]] as T;
             }
         }
@@ -72,6 +72,9 @@ public class DataControl
 
         if (ks.Length == 2)
         {
+            if (!elementsData.ContainsKey(ks[0]))
+                elementsData[ks[0]] = new Dictionary<string, Data>();
+
             if(elementsData[ks[0]].ContainsKey(ks[1]))
                 JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(elementsData[ks[0]][ks[1]]), data);
 
@@ -263,5 +266,6 @@ public class DataControl
 
         locationsData.Clear();
         elementsData.Clear();
+        conversationsData.Clear();
     }
 }

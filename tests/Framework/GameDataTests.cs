@@ -132,6 +132,10 @@ namespace Tests.Framework
             StringPair kept = Assert.Single(DB.GetConversationData<Talk>().nodeVisibility);
             Assert.Equal("secret", kept.Key);
             Assert.Equal("True", kept.Value);
+
+            // A new game begins with no conversation progress.
+            DB.Flush();
+            Assert.Empty(DB.GetConversationData<Talk>().nodeVisibility);
         }
 
         [Fact]
@@ -184,6 +188,9 @@ namespace Tests.Framework
             Assert.Equal(new[] { "Box" }, DB.GetElements("Hall").ConvertAll(e => e.id));
             DB.Remove("Hall", "Box");
             Assert.Empty(DB.GetElements("Hall"));
+            Assert.Null(DB.Get<LampData>("Hall/Box"));
+            DB.Add("Hall/Box", Item<LampData>("Box"));
+            Assert.Equal("Box", DB.Get<LampData>("Hall/Box").id);
             Assert.Equal(new[] { "Hall" }, DB.GetLocations().ConvertAll(l => l.id));
         }
 
