@@ -286,7 +286,7 @@ public class InputControl : MonoSingleton<InputControl>
             Vector3 mousePos = CameraControl.mainCamera.ScreenToWorldPoint(pointerData.position);
 
             /* If the pointer is not over a UI gameobject then allow Overlapping */
-            if (!eventSystem.IsPointerOverGameObject(0))
+            if (eventSystem == null || !eventSystem.IsPointerOverGameObject())
             {   
                 /* Cast a point from the current mouse position */
                 Collider2D collided = Physics2D.OverlapPoint(mousePos);
@@ -400,7 +400,9 @@ public class InputControl : MonoSingleton<InputControl>
         }
         else
         {
-            HeldArticle.Interact(RequestArticle());
+            Article held = RequestArticle();
+            if (Overlapping != null)
+                Overlapping.Interact(held);
         }
     }
 
@@ -506,12 +508,13 @@ public class InputControl : MonoSingleton<InputControl>
             Vector2 target = Vector2.zero;
             Vector2 nextTarget;
             float dist = float.PositiveInfinity;
-            for (int i = 0; i < vertices.Length - 1; i++)
+            for (int i = 0; i < vertices.Length; i++)
             {
                 // Choose the closest vertex (including teleportation!)
-                if (MathTools.ShortestDistance(player.transform.position, vertices[i], vertices[i + 1], out nextTarget) < dist)
+                if (MathTools.ShortestDistance(player.transform.position, vertices[i], vertices[MathTools.WrapIndex(i + 1, vertices.Length)], out nextTarget) < dist)
                 {
-                    // This may happen more than once! Last calculation wins.
+                    // This may happen more than once! The closest wins.
+                    dist = Vector2.Distance(player.transform.position, nextTarget);
                     target = nextTarget;
                 }
             }
@@ -523,7 +526,7 @@ public class InputControl : MonoSingleton<InputControl>
             player.Face(element.transform.position);
 
             // If we are there, then call the interactions
-            if (Mathf.Approximately(Vector2.Distance(player.transform.position, ted.interactionPoint.point), 0))
+            if (Mathf.Approximately(Vector2.Distance(player.transform.position, target), 0))
             {
                 element.Interact(heldArticle);
             }

@@ -109,10 +109,14 @@ namespace Tests.Game
             return game.Start() + Play("click Logo") + Until("scene: " + location, 20f) + Idle();
         }
 
-        /// <summary>Starts in StartRoom after the intro and Pickman's welcome.</summary>
-        protected string StartInStartRoom()
+        /// <summary>Starts in StartRoom after the intro and Pickman's welcome; change makes further changes.</summary>
+        protected string StartInStartRoom(Action<DataControl> change = null)
         {
-            return StartFrom("StartRoom", AfterIntro);
+            return StartFrom("StartRoom", db =>
+            {
+                AfterIntro(db);
+                change?.Invoke(db);
+            });
         }
 
         /// <summary>

@@ -40,6 +40,31 @@ namespace Tests.Game
             Assert.Contains("ThurberSubtitle: A kerosene lamp rested on a small table.", printed);
             Assert.Equal(-1.8f, Thurber.x, 0.001f);
             Assert.Equal(-1.8f, Thurber.y, 0.001f);
+
+            // In a scene without an EventSystem clicks still reach the world.
+            Idle();
+            Object.Destroy(GameObject.Find("EventSystem"));
+            Assert.Contains("ThurberSubtitle: The old house", Play("click Leak") + Until("ThurberSubtitle"));
+        }
+
+        [Fact]
+        public void ClickingACloseRangeElementWalksToTheNearestSideOfItsBoxThenPlaysItsLine()
+        {
+            // The Lamp's box: x -2.8..-0.8, y -2.8..1.2 (the lamp at its centre, the interaction point a corner).
+            StartInStartRoom(db => db.Get<LampData>("StartRoom/Lamp").interactionPoint =
+                new InteractionPointData { point = new Vector3(-0.8f, -2.8f), direction = Direction.CLOSE });
+
+            // From (-4.6, -2.6) the left side (from the last corner back to the first) is the nearest.
+            Play("click Lamp");
+            Said("A kerosene lamp", 10f);
+            Assert.Equal(-2.8f, Thurber.x, 0.001f);
+            Assert.Equal(-2.6f, Thurber.y, 0.001f);
+
+            // From the right the right side is the nearest, not the last one looked at.
+            Play("click 1 -2.6", "wait 2", "click Lamp");
+            Said("A kerosene lamp", 10f);
+            Assert.Equal(-0.8f, Thurber.x, 0.001f);
+            Assert.Equal(-2.6f, Thurber.y, 0.001f);
         }
 
         [Fact]
