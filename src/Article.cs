@@ -79,7 +79,7 @@ public abstract class Article : TangibleElement
 
 	private void StopAnimating()
 	{
-		if (OnAnimationFinished != null)
+		if (OnAnimationFinished != null && waitForAnimationHandler != null)
 		{
 			OnAnimationFinished();
 		}
@@ -87,6 +87,7 @@ public abstract class Article : TangibleElement
 		if (waitForAnimationHandler != null)
 		{
 			StopCoroutine(waitForAnimationHandler);
+			waitForAnimationHandler = null;
 		}
 	}
 }

@@ -179,7 +179,8 @@ public abstract class Character : TangibleElement
 	public void Stop()
 	{
 		StopTalking();
-		StopMoving();
+		if (moving)
+			StopMoving();
 		StopAnimating();
 
 		SetAnimationTrigger(IDLE_ANIMATION);
@@ -318,7 +319,7 @@ public abstract class Character : TangibleElement
 	private void StopTalking()
 	{
 		TalkTranscript = string.Empty;
-		if (OnTalkFinished != null)
+		if (OnTalkFinished != null && waitForTalkHandler != null)
 		{
 			OnTalkFinished();
 		}
@@ -326,13 +327,14 @@ public abstract class Character : TangibleElement
 		if (waitForTalkHandler != null)
 		{
 			StopCoroutine(waitForTalkHandler);
+			waitForTalkHandler = null;
 		}
 	}
 
 
 	private void StopAnimating()
 	{
-		if (OnAnimationFinished != null)
+		if (OnAnimationFinished != null && waitForAnimationHandler != null)
 		{
 			OnAnimationFinished();
 		}
@@ -340,6 +342,7 @@ public abstract class Character : TangibleElement
 		if (waitForAnimationHandler != null)
 		{
 			StopCoroutine(waitForAnimationHandler);
+			waitForAnimationHandler = null;
 		}
 	}
 

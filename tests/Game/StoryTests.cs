@@ -59,12 +59,17 @@ namespace Tests.Game
         [Fact]
         public void TheCurtainFallsOnTheFinalPainting()
         {
-            string printed = StartInCellarLit(false) + Play("click Curtain") + Said("could not resist the urge")
+            string printed = StartInCellarLit(false);
+            int finished = 0;
+            GameElement.Find<Curtain>().OnAnimationFinished += () => finished++;
+            GameElement.Find<Thurber>().OnAnimationFinished += () => finished++;
+            printed += Play("click Curtain") + Said("could not resist the urge")
                 + Play("click FinalPainting") + Said("It was not the scene");
 
             InOrder(printed, "PickmanSubtitle: This is my latest painting.", "ThurberSubtitle: The way Pickman said",
                 "sound: Curtain_Drop (Curtain)", "sound: Shock", "sound: Play_Creatures",
                 "ThurberSubtitle: On beholding the picture", "ThurberSubtitle: It was not the scene");
+            Assert.Equal(2, finished); // the curtain's fall and Thurber's shock, each once when it ends
         }
 
         [Fact]
