@@ -32,6 +32,9 @@ public class CameraControl : BRADEVIO.MonoSingleton<CameraControl>
 
         foreach (Canvas canvas in FindObjectsOfType<Canvas>())
         {
+            if (!canvas.enabled)
+                continue;
+
             canvas.enabled = false;
             foundCanvas.Add(canvas);
         }

@@ -173,7 +173,7 @@ public class GameUI : MonoBehaviour
         var rects = new List<Rect>();
         foreach (var l in labels)
         {
-            rects.Add(new Rect(l.transform.position.x - l.Width * 0.5f, l.transform.position.y + l.Height * 0.5f, l.Width, l.Height));
+            rects.Add(new Rect(l.transform.position.x - l.Width * 0.5f, l.transform.position.y - l.Height * 0.5f, l.Width, l.Height));
         }
 
         int limit = 0;

@@ -14,7 +14,7 @@ public class ShakeTextMeshEffect : MonoBehaviour
 
     public bool ignoreOpacity = false;
     public Transitions[] transitions;
-    Vector2 originalPosition = Vector2.zero;
+    Vector3 originalPosition = Vector3.zero;
     TextMesh text;
     float countDuration = 0;
     int currentIndex = 0;
@@ -45,7 +45,7 @@ public class ShakeTextMeshEffect : MonoBehaviour
         float yMove = ((Util.Noise.GetNoise(0, point, 0) * 2) - 1);
         xMove *= transitions[currentIndex].magnitude * strength;
         yMove *= transitions[currentIndex].magnitude * strength;
-        transform.localPosition = new Vector3(originalPosition.x + xMove, originalPosition.y + yMove);
+        transform.localPosition = new Vector3(originalPosition.x + xMove, originalPosition.y + yMove, originalPosition.z);
     }
 
     IEnumerator LerpAlpha(float seconds, float newAlpha)

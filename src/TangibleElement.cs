@@ -42,9 +42,11 @@ public abstract class TangibleElement : GameElement
         if (!runtimeCreation)
             return;
 
+        bool wasActive = gameObject.activeInHierarchy;
+
         ReadData();
 
-        if (!gameObject.activeInHierarchy)
+        if (!wasActive)
             CreateActivator();
     }
 
