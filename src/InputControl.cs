@@ -286,7 +286,7 @@ public class InputControl : MonoSingleton<InputControl>
             Vector3 mousePos = CameraControl.mainCamera.ScreenToWorldPoint(pointerData.position);
 
             /* If the pointer is not over a UI gameobject then allow Overlapping */
-            if (eventSystem == null || !eventSystem.IsPointerOverGameObject())
+            if (eventSystem == null || !eventSystem.IsPointerOverGameObject(Input.touchCount > 0 ? 0 : -1))
             {   
                 /* Cast a point from the current mouse position */
                 Collider2D collided = Physics2D.OverlapPoint(mousePos);
