@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using BRADEVIO;
 using BRADEVIO.Network;
@@ -25,6 +26,9 @@ namespace Tests.Framework
         public NetworkTests(TrustedCertificate fixture)
         {
             trusted = fixture.Certificate;
+            // The frames run on a pool thread that sleeps between them: with threads to spare, the sockets' callbacks
+            // are not kept waiting past the SSL connect's one-second timeout.
+            ThreadPool.SetMinThreads(8, 8);
         }
 
         /// <summary>A localhost certificate issued by a CA that this machine trusts while the class's tests run.</summary>
