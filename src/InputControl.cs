@@ -511,10 +511,11 @@ public class InputControl : MonoSingleton<InputControl>
             for (int i = 0; i < vertices.Length; i++)
             {
                 // Choose the closest vertex (including teleportation!)
-                if (MathTools.ShortestDistance(player.transform.position, vertices[i], vertices[MathTools.WrapIndex(i + 1, vertices.Length)], out nextTarget) < dist)
+                float nextDist = MathTools.ShortestDistance(player.transform.position, vertices[i], vertices[MathTools.WrapIndex(i + 1, vertices.Length)], out nextTarget);
+                if (nextDist < dist)
                 {
                     // This may happen more than once! The closest wins.
-                    dist = Vector2.Distance(player.transform.position, nextTarget);
+                    dist = nextDist;
                     target = nextTarget;
                 }
             }
