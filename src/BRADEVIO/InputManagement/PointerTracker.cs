@@ -259,7 +259,7 @@ namespace BRADEVIO.InputManagement {
 
                 if (!dragging)
                 {
-                    if (MathTools.SqrDistance((Vector2)startHoldPosition, (Vector2)currentPosition) >= 5.0f)
+                    if (MathTools.SqrDistance(startHoldPosition, currentPosition) >= InputManager.MIN_DRAG_SQRDELTA)
                     {
                         dragging = true;
                         deltaDrag = startHoldPosition - currentPosition;
