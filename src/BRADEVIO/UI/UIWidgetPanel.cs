@@ -48,7 +48,7 @@ namespace BRADEVIO.UI
                     gameObject.AddComponent<VerticalLayoutGroup>();
                     break;
                 case LayoutMode.Grid:
-                    GridLayoutGroup gridLayout = gameObject.AddComponent<GridLayoutGroup>();
+                    gameObject.AddComponent<GridLayoutGroup>();
                     break;
             }
         }
