@@ -25,8 +25,7 @@ namespace BRADEVIO.Network
 			}
 			catch( Exception e )
 			{
-				string exception = e.Message;
-				if( exception == "Connection Refused" )
+				if( e.Message == "Connection Refused" )
 				{
 					StoreNetEvent( NetworkEventType.CONNECTION_REFUSED );
 				}
