@@ -34,31 +34,31 @@ namespace BRADEVIO.Network
 
 		public static string ArrayToString<T>( T[] parameterArray )
 		{
-			string parainstr				= "";
+			string parameterString			= "";
 
 			for( int i = 0; i < parameterArray.Length; i++ )
 			{
-				parainstr					+= parameterArray[i].ToString();
+				parameterString				+= parameterArray[i].ToString();
 				if( i < parameterArray.Length - 1 )
 				{
-					parainstr				+= ",";
+					parameterString			+= ",";
 				}
 			}
-			return parainstr;
+			return parameterString;
 		}
 		public static string ArrayToString<T>( System.Collections.Generic.List<T> parameterArray )
 		{
-			string parainstr				= "";
+			string parameterString			= "";
 
 			for( int i = 0; i < parameterArray.Count; i++ )
 			{
-				parainstr					+= parameterArray[i].ToString();
+				parameterString				+= parameterArray[i].ToString();
 				if( i < parameterArray.Count - 1 )
 				{
-					parainstr				+= ",";
+					parameterString			+= ",";
 				}
 			}
-			return parainstr;
+			return parameterString;
 		}
         
 		public static string[] StringToArray( string array )
