@@ -37,8 +37,7 @@ public class PaintingsStack : Article
     }
 
     var mate = Find<Pickman>();
-    var sr = Find<StartRoom>();
-    var roomData = sr.Data;
+    var roomData = Find<StartRoom>().Data;
     if(mate != null && !roomData.stackedPaintingsChecked)
     {
       if(roomData.sketchesChecked && roomData.receiptChecked)

@@ -25,9 +25,8 @@ public class Receipt : Article
     var player = Find<Character>();
     if(mate != null)
     {
-      var sr = Find<StartRoom>();
-      var receiptData = sr.Data;
-      if(receiptData.stackedPaintingsChecked && receiptData.sketchesChecked && !receiptData.receiptChecked)
+      var roomData = Find<StartRoom>().Data;
+      if(roomData.stackedPaintingsChecked && roomData.sketchesChecked && !roomData.receiptChecked)
       {
         // special case
         yield return WaitFor(player.Say("Sobre un mueble encontré un recibo de renta bajo el nombre de Peters.".To("receipt_0")));
@@ -36,7 +35,7 @@ public class Receipt : Article
         yield return WaitFor(mate.Say("¿Sabías que toda esta área estuvo conectada por túneles subterráneos que se unían a otras casas, al cementerio y al mar?".To("receipt_3")));
         yield return WaitFor(mate.Say("¿Qué clase de motivaciones conducirían a su utilización?".To("receipt_4")));
         mate.GoToWellRoom(false);
-        receiptData.receiptChecked = true;
+        roomData.receiptChecked = true;
         Data.lookedAt++;
         yield break;
       }
@@ -50,7 +49,7 @@ public class Receipt : Article
           yield return WaitFor(mate.Say("¿Sabías que toda esta área estuvo conectada por túneles subterráneos que se unían a otras casas, al cementerio y al mar?".To("receipt_8")));
           yield return WaitFor(mate.Say("¿Qué clase de motivaciones conducirían a su utilización?".To("receipt_9")));
           Data.lookedAt++;
-          receiptData.receiptChecked = true;
+          roomData.receiptChecked = true;
           break;
         case 1:
           yield return WaitFor(mate.Say("Apostaría a que la mayoría de las casas construídas aquí antes del 1700 cuentan con alguna extrañeza en sus bodegas.".To("receipt_10")));
