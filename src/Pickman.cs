@@ -33,7 +33,7 @@ public class Pickman : Character
 
     public override IEnumerator OnEnter()
     {
-        yield return WaitFor(-1f, InteractionType.NOT_INTERACTIVE);
+        yield return WaitFor(END_OF_FRAME, InteractionType.NOT_INTERACTIVE);
         if (!Data.firstDialog)
         {
             Data.firstDialog = true;
@@ -152,8 +152,7 @@ public class Pickman : Character
         doorToWell.ToggleState();
         AudioManager.Instance.PostEvent("Door_Opening", doorToWell.gameObject);
 
-        var waitTime = 0.5f;
-        yield return WaitFor(waitTime, InteractionType.NOT_INTERACTIVE);
+        yield return WaitFor(0.5f, InteractionType.NOT_INTERACTIVE);
         GameplayControl.TimeSkippable = true;
 
         yield return WaitFor(Say(LocaleStringExtension.To("De más está decir que no le mostraría los trabajos que hago aquí a esos <i>puritanos</i> del club.", "pickman_9")), InteractionType.NOT_INTERACTIVE);
