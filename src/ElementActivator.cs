@@ -17,7 +17,7 @@ public class ElementActivator : MonoBehaviour
 
     public void Start()
     {
-        data = (TangibleElementData)elementToCheck.RawData;
+        data = elementToCheck.Data;
     }
 
     /// <summary>

@@ -89,7 +89,7 @@ public abstract class GameElement : PersistableElement
 		{
 			if (id != null)
 			{
-				if (((TangibleElementData) element.RawData).id == id)
+				if (element.Data.id == id)
 				{
 					return element as T;
 				}
@@ -291,7 +291,7 @@ public abstract class GameElement : PersistableElement
 				elements.Remove(toRemove);
 				toRemove.Clean();
 
-				DataControl.DB.Remove(((TangibleElementData) toRemove.RawData).location, id);
+				DataControl.DB.Remove(toRemove.Data.location, id);
 				Destroy(toRemove.gameObject, Time.deltaTime);
 			}
 			else

@@ -53,7 +53,7 @@ public abstract class Location : GameElement
     protected override void ReadData()
     {
         base.ReadData();
-        gameplayName = ((LocationData)RawData).name;
+        gameplayName = Data.name;
     }
 
     void InitializeElements(bool runtimeCreation)

@@ -148,7 +148,7 @@ public abstract class TangibleElement : GameElement
     {
         gameObject.SetActive(false);
 
-        GameObject activatorObj = new GameObject(((TangibleElementData)RawData).id + "Activator");
+        GameObject activatorObj = new GameObject(Data.id + "Activator");
         ElementActivator activator = activatorObj.AddComponent<ElementActivator>();
         activator.elementToCheck = this;
     }
