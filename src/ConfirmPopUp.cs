@@ -12,10 +12,9 @@ public class ConfirmPopUp : MonoBehaviour
   public void Open(int type)
   {
     popUpAnimator.SetBool("Open", true);
-    var newType = (ConfirmType)type;
-    currentType = newType;
+    currentType = (ConfirmType)type;
 
-    switch(newType)
+    switch(currentType)
     {
       case ConfirmType.SAVE:
         confirmLabel.text = "¿Sobreescribir el juego salvado?".To("menu_overrideSaveGameMsg");
