@@ -168,8 +168,7 @@ public abstract class Character : TangibleElement
 	/// <param name="position">the target position to face</param>
 	public void Face(Vector2 position)
 	{
-		Direction facing = GetForwardDirection(position);
-		Face(facing);
+		Face(GetForwardDirection(position));
 	}
 
 
