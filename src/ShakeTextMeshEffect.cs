@@ -52,12 +52,11 @@ public class ShakeTextMeshEffect : MonoBehaviour
     {
         float count = 0;
         float originalAlpha = text.color.a;
-        float duration = seconds;
 
         while (count < 1)
         {
             text.color = new Color(text.color.r, text.color.g, text.color.b, Mathf.Lerp(originalAlpha, newAlpha, count));
-            count += (Time.deltaTime / duration);
+            count += (Time.deltaTime / seconds);
             yield return new WaitForEndOfFrame();
         }
 
