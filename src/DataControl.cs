@@ -105,14 +105,9 @@ public class DataControl
 
     public List<LocationData> GetLocations()
     {
-        Dictionary<string, Data>.ValueCollection locations;
-        List<LocationData> locationDatas;
+        List<LocationData> locationDatas = new List<LocationData>();
 
-        locations = locationsData.Values;
-
-        locationDatas = new List<LocationData>();
-
-        foreach (Data location in locations)
+        foreach (Data location in locationsData.Values)
             locationDatas.Add((LocationData)location);
 
         return locationDatas;
@@ -202,8 +197,7 @@ public class DataControl
 
         jSonFile.AddField(GLOBALS_KEY, new JSONObject(JsonUtility.ToJson(globalsData, true)));
 
-        JSONObject locationsJSON = new JSONObject
-        ();
+        JSONObject locationsJSON = new JSONObject();
 
         foreach (KeyValuePair<string, Data> location in locationsData)
         {
