@@ -92,12 +92,10 @@ public abstract class Location : GameElement
 
     List<TangibleElement> GetAllElements()
     {
-        List<TangibleElement> elements;
-
         Scene currentScene = SceneManager.GetActiveScene();
         GameObject[] rootGameObjects = currentScene.GetRootGameObjects();
 
-        elements = new List<TangibleElement>();
+        List<TangibleElement> elements = new List<TangibleElement>();
 
         foreach (GameObject gameObject in rootGameObjects)
             elements.AddRange(gameObject.GetComponentsInChildren<TangibleElement>(true));
