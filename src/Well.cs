@@ -36,7 +36,7 @@ public class Well : Article
         var pickman = Find<Pickman>();
         var player = Find<Character>();
         var pickmanExposition0 = "Como ya te he dicho, este pozo es la razón por la que tomé este lugar.".To("well_0");
-        var pickmanExposition1 = "Del suelo de la bodega emergía un antiguo pozo de piedra cubierto por una pesadísima tapa de madera.".To("well_1");
+        var wellDescription = "Del suelo de la bodega emergía un antiguo pozo de piedra cubierto por una pesadísima tapa de madera.".To("well_1");
 
 
         if (pickman.Data.state == PickmanState.WELL_ROOM_0)
@@ -60,13 +60,13 @@ public class Well : Article
             }
             else
             {
-                yield return WaitFor(player.Say(pickmanExposition1));
+                yield return WaitFor(player.Say(wellDescription));
             }
         }
 
         if (pickman.Data.state == PickmanState.WELL_ROOM_1)
         {
-            yield return WaitFor(player.Say(pickmanExposition1));
+            yield return WaitFor(player.Say(wellDescription));
         }
 
         if (pickman.Data.state == PickmanState.WELL_ROOM_2)
