@@ -18,7 +18,7 @@ public class WellRoom : Location
 
     public override IEnumerator OnEnter()
     {
-        CameraControl.Instance.Follow = (Find<Character>()).transform;
+        CameraControl.Instance.Follow = Find<Character>().transform;
         CameraControl.Instance.XLimit = new Vector2(-18f, 18f);
         CameraControl.Instance.YLimit = new Vector2(-3.6f, 3.6f);
         CameraControl.Instance.CenterOnTarget();
