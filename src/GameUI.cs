@@ -43,7 +43,7 @@ public class GameUI : MonoBehaviour
     private GameDataHandler gameDataHandler;
     private bool blurWasEnabled;
     private bool skipEnabled;
-    private int countFase = 0;
+    private int skipPhase = 0;
     private const string LABEL_LOCATION_NAME = "LabelLocation";
     private FloatingArticleLabel labelInstance;
 
@@ -57,7 +57,7 @@ public class GameUI : MonoBehaviour
         languageDropDown.value = LangToIndex(Localization.Instance.CurrentLocale);
         currentLanguage = languageDropDown.value;
         languageDropDown.onValueChanged.AddListener(OnLanguageChange);
-        InputControl.OnInteractiveChanged += (value) => { countFase = 0; skipTimer = 0.3f; skipEnabled = !value; if (!value) { noInputDots.Show(); } else noInputDots.Hide();};
+        InputControl.OnInteractiveChanged += (value) => { skipPhase = 0; skipTimer = 0.3f; skipEnabled = !value; if (!value) { noInputDots.Show(); } else noInputDots.Hide();};
     }
 
     void Update()
@@ -91,12 +91,12 @@ public class GameUI : MonoBehaviour
 
         if (skipEnabled && GameplayControl.TimeSkippable)
         {
-            switch (countFase)
+            switch (skipPhase)
             {
                 case 0:
                     {
                         if (skipTimer <= 0)
-                            countFase = 1;
+                            skipPhase = 1;
                     }
                     break;
                 case 1:
