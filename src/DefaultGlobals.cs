@@ -41,7 +41,7 @@ public abstract class DefaultGlobals : PersistableElement
 	{
 		base.StoreData();
 
-		DefaultGlobalsData data = (DefaultGlobalsData) RawData;
+		DefaultGlobalsData data = Data;
 		data.player = player;
 		data.currentLocation = startLocation;
 	}
@@ -51,7 +51,7 @@ public abstract class DefaultGlobals : PersistableElement
 	{
 		base.ReadData();
 
-		DefaultGlobalsData data = (DefaultGlobalsData) RawData;
+		DefaultGlobalsData data = Data;
 		player = data.player;
 
 		string actualSceneName = SceneManager.GetActiveScene().name;

@@ -320,7 +320,7 @@ public abstract class GameElement : PersistableElement
 
 		player.RunUpdate = false;
 
-		CharacterData playerData = (CharacterData) player.RawData;
+		CharacterData playerData = player.Data;
 		playerData.position = FindData<ArticleData>(locationId, exitId).interactionPoint.point;
 		playerData.location = locationId;
 

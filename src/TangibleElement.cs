@@ -70,7 +70,7 @@ public abstract class TangibleElement : GameElement
     {
         base.StoreData();
 
-        TangibleElementData tData = (TangibleElementData)RawData;
+        TangibleElementData tData = Data;
 
         tData.location = SceneManager.GetActiveScene().name;        
         tData.active = Active;
@@ -90,7 +90,7 @@ public abstract class TangibleElement : GameElement
     {
         base.ReadData();
 
-        TangibleElementData tData = (TangibleElementData)RawData;
+        TangibleElementData tData = Data;
 
         gameplayName = tData.name;
         Active = tData.active;
