@@ -145,7 +145,7 @@ public abstract class Character : TangibleElement
 			distance += Vector2.Distance(translateNodes[i], translateNodes[i + 1]);
 		}
 
-		return distance /= Data.moveSpeed;
+		return distance / Data.moveSpeed;
 	}
 
 
@@ -284,7 +284,7 @@ public abstract class Character : TangibleElement
 				translateNodes.RemoveAt(0);
 			}
 
-			moving = translateNodes.Count == 0 ? false : true;
+			moving = translateNodes.Count != 0;
 
 			if (!moving)
 			{
